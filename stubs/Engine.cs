@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
@@ -16,6 +17,8 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> awaitingAwake = new List<MonoBehaviour>();
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static readonly HashSet<MonoBehaviour> hovered = new HashSet<MonoBehaviour>();
         static bool building = true;
         static string sceneToLoad;
         internal static int frame;
@@ -41,6 +44,9 @@ namespace UnityEngine
                     Send(behaviour, "Start");
                 }
 
+            Physics();
+            Mouse();
+
             foreach (MonoBehaviour behaviour in Behaviours())
                 if (behaviour.started && Runs(behaviour)) Send(behaviour, "Update");
             foreach (Coroutine coroutine in coroutines.ToArray())
@@ -54,6 +60,96 @@ namespace UnityEngine
             if (sceneToLoad != null) OpenScene();
         }
 
+        // Trigger pairs whose boxes begin or stop overlapping; a pair that stops taking part
+        // (a collider off or gone) is dropped without a message.
+        static void Physics()
+        {
+            List<Collider> colliders = Colliders();
+            var overlapping = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                    if ((colliders[i].isTrigger || colliders[j].isTrigger) && Overlap(colliders[i], colliders[j]))
+                        overlapping.Add((colliders[i], colliders[j]));
+            foreach (var (a, b) in overlapping)
+                if (!touching.Contains((a, b)))
+                {
+                    SendToObject(a.gameObject, "OnTriggerEnter", b);
+                    SendToObject(b.gameObject, "OnTriggerEnter", a);
+                }
+            foreach (var (a, b) in touching)
+                if (!overlapping.Contains((a, b)) && colliders.Contains(a) && colliders.Contains(b))
+                {
+                    SendToObject(a.gameObject, "OnTriggerExit", b);
+                    SendToObject(b.gameObject, "OnTriggerExit", a);
+                }
+            touching = overlapping;
+        }
+
+        static List<Collider> Colliders() => objects.Where(gameObject => gameObject.activeInHierarchy)
+            .SelectMany(gameObject => gameObject.components).OfType<Collider>().Where(collider => collider.enabled).ToList();
+
+        static bool Overlap(Collider a, Collider b)
+        {
+            Vector3 distance = a.transform.position - b.transform.position, reach = (a.boxSize + b.boxSize) / 2f;
+            return Math.Abs(distance.x) < reach.x && Math.Abs(distance.y) < reach.y && Math.Abs(distance.z) < reach.z;
+        }
+
+        // A click picks the nearest collider box on the ray from Camera.main through the mouse;
+        // pointer handlers hear the mouse come into and leave their rects.
+        static void Mouse()
+        {
+            Vector2 mouse = Input.mousePosition;
+            Camera camera = Camera.main;
+            if (Input.GetMouseButtonDown(0) && camera != null)
+            {
+                float tan = (float)Math.Tan(camera.fieldOfView * Mathf.Deg2Rad / 2f), aspect = (float)Screen.width / Screen.height;
+                Vector3 direction = camera.transform.rotation * new Vector3(
+                    (mouse.x / Screen.width * 2f - 1f) * tan * aspect, (mouse.y / Screen.height * 2f - 1f) * tan, 1f);
+                Collider nearest = null;
+                float nearestDistance = float.MaxValue;
+                foreach (Collider collider in Colliders())
+                {
+                    float distance = RayHit(camera.transform.position, direction, collider);
+                    if (distance >= 0f && distance < nearestDistance) (nearest, nearestDistance) = (collider, distance);
+                }
+                if (nearest != null) SendToObject(nearest.gameObject, "OnMouseDown");
+            }
+
+            foreach (MonoBehaviour behaviour in Behaviours())
+            {
+                if (!(behaviour is IPointerEnterHandler) && !(behaviour is IPointerExitHandler)) continue;
+                bool takesPart = Runs(behaviour) && behaviour.transform is RectTransform;
+                bool inside = takesPart && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)behaviour.transform, mouse);
+                if (inside && hovered.Add(behaviour))
+                    (behaviour as IPointerEnterHandler)?.OnPointerEnter(new PointerEventData { position = mouse });
+                else if (!inside && hovered.Remove(behaviour) && takesPart)
+                    (behaviour as IPointerExitHandler)?.OnPointerExit(new PointerEventData { position = mouse });
+            }
+        }
+
+        /// <summary>How far along the ray its box starts, or -1 where the ray misses it.</summary>
+        static float RayHit(Vector3 origin, Vector3 direction, Collider collider)
+        {
+            Vector3 centre = collider.transform.position, half = collider.boxSize / 2f;
+            float[] from = { origin.x, origin.y, origin.z }, along = { direction.x, direction.y, direction.z };
+            float[] low = { centre.x - half.x, centre.y - half.y, centre.z - half.z };
+            float[] high = { centre.x + half.x, centre.y + half.y, centre.z + half.z };
+            float near = 0f, far = float.MaxValue;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Math.Abs(along[axis]) < 1e-9f)
+                {
+                    if (from[axis] < low[axis] || from[axis] > high[axis]) return -1f;
+                    continue;
+                }
+                float t1 = (low[axis] - from[axis]) / along[axis], t2 = (high[axis] - from[axis]) / along[axis];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+                if (near > far) return -1f;
+            }
+            return near;
+        }
+
         /// <summary>Frames until the seconds of unscaled time pass or Application.Quit is called.</summary>
         public static void Run(float seconds, float deltaTime = 1f / 60f)
         {
@@ -64,12 +160,14 @@ namespace UnityEngine
         /// <summary>A fresh player: no objects, no scenes, time 0, no input, the cursor free.</summary>
         public static void Reset()
         {
-            foreach (GameObject gameObject in objects) MarkDestroyed(gameObject);
+            foreach (GameObject gameObject in objects.ToArray()) MarkDestroyed(gameObject);
             objects.Clear();
             coroutines.Clear();
             scenes.Clear();
             awaitingAwake.Clear();
             toDestroy.Clear();
+            touching.Clear();
+            hovered.Clear();
             building = true;
             sceneToLoad = null;
             frame = 0;
@@ -201,6 +299,13 @@ namespace UnityEngine
             objects.Remove(gameObject);
             foreach (Component component in gameObject.components) component.destroyed = true;
             foreach (Transform child in gameObject.transform.children) MarkDestroyed(child.gameObject);
+        }
+
+        /// <summary>To every MonoBehaviour of the object, enabled or not, as SendMessage does.</summary>
+        static void SendToObject(GameObject gameObject, string message, params object[] args)
+        {
+            foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().ToArray())
+                if (!behaviour.destroyed) Send(behaviour, message, args);
         }
 
         /// <summary>A message, public or private, found by name on the behaviour's type.</summary>

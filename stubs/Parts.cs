@@ -85,24 +85,36 @@ namespace UnityEngine
         public Material material { get; set; } = new Material();
     }
 
+    /// <summary>An axis-aligned box round the transform's position.</summary>
     public class Collider : Component
     {
         public bool isTrigger;
         public bool enabled = true;
+
+        internal virtual Vector3 boxSize => Vector3.one;
     }
 
-    /// <summary>An axis-aligned box round the transform's position.</summary>
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
+
+        internal override Vector3 boxSize => size;
     }
 
-    /// <summary>A 1 x 2 x 1 box.</summary>
+    /// <summary>A 1 x 2 x 1 box that stands on a flat floor at y = 0.</summary>
     public class CharacterController : Collider
     {
         public bool isGrounded { get; private set; }
 
-        public void Move(Vector3 motion) => transform.position = transform.position + motion;
+        internal override Vector3 boxSize => new Vector3(1f, 2f, 1f);
+
+        public void Move(Vector3 motion)
+        {
+            Vector3 next = transform.position + motion;
+            isGrounded = next.y <= 0f;
+            if (isGrounded) next.y = 0f;
+            transform.position = next;
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

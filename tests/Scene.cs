@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +17,49 @@ public abstract class Scene
         Application.logMessageReceived += (message, stackTrace, type) => log.Add(message);
     }
 
+    protected int Logged(string message) => log.Count(line => line == message);
+
     protected static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
+
+    protected static AudioClip Clip(string name) => new AudioClip { name = name };
+
+    protected static Transform Point(float x, float y, float z) => Place(new GameObject("Point"), x, y, z).transform;
+
+    protected static GameObject Place(GameObject gameObject, float x, float y, float z)
+    {
+        gameObject.transform.position = new Vector3(x, y, z);
+        return gameObject;
+    }
+
+    /// <summary>A level's player: a CharacterController body tagged Player with a camera child tagged MainCamera.</summary>
+    protected static PlayerController Player()
+    {
+        var body = new GameObject("Player") { tag = "Player" };
+        body.AddComponent<CharacterController>();
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.AddComponent<Camera>();
+        camera.transform.SetParent(body.transform);
+        camera.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+        var player = body.AddComponent<PlayerController>();
+        player.playerCamera = camera.transform;
+        return player;
+    }
+
+    /// <summary>A trigger box of the given size at z on the player's way.</summary>
+    protected static BoxCollider Zone(float z, float size)
+    {
+        var box = Place(new GameObject("Zone"), 0f, 0f, z).AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(size, size, size);
+        return box;
+    }
+
+    protected static void Hold(KeyCode key, float seconds)
+    {
+        Input.SetKey(key, true);
+        Engine.Run(seconds);
+        Input.SetKey(key, false);
+    }
 
     /// <summary>Holds the key for one frame, then lets it go for one.</summary>
     protected static void Press(KeyCode key)
