@@ -58,6 +58,7 @@ public class LetterFontCycler : MonoBehaviour
             }
 
             text.text = textWithTags;
+            yield return new WaitForSeconds(delay);
 
             // Every font is shown on one letter before moving on; with 3 fonts and a 5-letter
             // text, one full pass takes 15 steps.
@@ -75,8 +76,6 @@ public class LetterFontCycler : MonoBehaviour
                         break;
                 }
             }
-
-            yield return new WaitForSeconds(delay);
         }
 
         // Reached only when loop is false, restoring the untagged text.
