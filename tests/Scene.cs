@@ -54,6 +54,18 @@ public abstract class Scene
         return box;
     }
 
+    protected static RectTransform Rect(string name, float x, float y) =>
+        (RectTransform)Place(new GameObject(name, typeof(RectTransform)), x, y, 0f).transform;
+
+    protected static void Near(Vector3 expected, Vector3 actual, float within = 0.01f) =>
+        Assert.True(Vector3.Distance(expected, actual) <= within, $"{actual} is not near {expected}");
+
+    protected static void Click(float x, float y)
+    {
+        Input.SetMousePosition(new Vector2(x, y));
+        Press(KeyCode.Mouse0);
+    }
+
     protected static void Hold(KeyCode key, float seconds)
     {
         Input.SetKey(key, true);

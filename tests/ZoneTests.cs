@@ -147,4 +147,51 @@ public class ZoneTests : Scene
         Assert.True(player.enabled && billboard.enableBillboard);
         Assert.Equal(1, exited);
     }
+
+    [Fact]
+    public void LastOpenReplacesOnOpenOnceTheDoorIsNearlyOpenAndClosingFirstCancelsIt()
+    {
+        var doorway = Add<DoorInteraction>("Doorway");
+        (doorway.interactUI, doorway.door, doorway.openRotation) = (new GameObject("Prompt"), new GameObject("Door"), new Vector3(0f, 90f, 0f));
+        int opened = 0, closed = 0, lastOpened = 0;
+        doorway.onOpen.AddListener(() => opened++);
+        doorway.onClose.AddListener(() => closed++);
+        doorway.onLastOpen.AddListener(() => lastOpened++);
+        Engine.Step();
+
+        doorway.LastOpen();
+        doorway.OpenDoor();
+        Engine.Run(0.2f);
+        doorway.CloseDoor();
+        Engine.Run(3f);
+        Assert.Equal((0, 1, 0), (opened, closed, lastOpened));
+        doorway.ToggleDoorExternal();
+        Engine.Run(0.5f);
+        Assert.Equal(0, lastOpened);
+        Engine.Run(3f);
+        Assert.Equal((0, 1, 1), (opened, closed, lastOpened));
+
+        doorway.ToggleDoorExternal();
+        doorway.OpenDoor();
+        Assert.Equal((1, 2, 1), (opened, closed, lastOpened));
+    }
+
+    [Fact]
+    public void LeavingTheZoneShowsItsListAndEnableDisabledObjectsShowsBothLists()
+    {
+        Player();
+        var zone = Zone(2f, 2f).gameObject.AddComponent<InteractableZone>();
+        var (tree, sign) = (new GameObject("Tree"), new GameObject("Sign"));
+        sign.SetActive(false);
+        zone.objectsToDisableOnEnter.Add(tree);
+        zone.objectsToEnableOnExit.Add(sign);
+        zone.popupUI = new GameObject("Popup");
+
+        Hold(KeyCode.W, 0.5f);
+        Assert.True(zone.popupUI.activeSelf && !tree.activeSelf && !sign.activeSelf);
+        Hold(KeyCode.S, 1.5f);
+        Assert.True(!zone.popupUI.activeSelf && !tree.activeSelf && sign.activeSelf);
+        zone.EnableDisabledObjects();
+        Assert.True(tree.activeSelf);
+    }
 }
