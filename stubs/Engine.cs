@@ -118,7 +118,7 @@ namespace UnityEngine
             foreach (MonoBehaviour behaviour in Behaviours())
             {
                 if (!(behaviour is IPointerEnterHandler) && !(behaviour is IPointerExitHandler)) continue;
-                bool takesPart = Runs(behaviour) && behaviour.transform is RectTransform;
+                bool takesPart = !behaviour.destroyed && behaviour.gameObject.activeInHierarchy && behaviour.transform is RectTransform;
                 bool inside = takesPart && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)behaviour.transform, mouse);
                 if (inside && hovered.Add(behaviour))
                     (behaviour as IPointerEnterHandler)?.OnPointerEnter(new PointerEventData { position = mouse });

@@ -82,7 +82,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         /// <summary>This renderer's own material.</summary>
-        public Material material { get; set; } = new Material();
+        public Material material { get; } = new Material();
     }
 
     /// <summary>An axis-aligned box round the transform's position.</summary>

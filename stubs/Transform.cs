@@ -16,11 +16,7 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value);
-        }
+        public Transform parent => parentTransform;
 
         /// <summary>Keeps the world position and rotation.</summary>
         public void SetParent(Transform newParent)

@@ -58,7 +58,7 @@ public abstract class Scene
         (RectTransform)Place(new GameObject(name, typeof(RectTransform)), x, y, 0f).transform;
 
     protected static void Near(Vector3 expected, Vector3 actual, float within = 0.01f) =>
-        Assert.True(Vector3.Distance(expected, actual) <= within, $"{actual} is not near {expected}");
+        Assert.InRange(Vector3.Distance(expected, actual), 0f, within);
 
     protected static void Click(float x, float y)
     {
