@@ -15,11 +15,13 @@ public class UISway : MonoBehaviour
 
     private RectTransform rectTransform;
     private Vector2 initialPosition;
+    private Vector2 unswayedPosition;
 
     void Start()
     {
         rectTransform = GetComponent<RectTransform>();
         initialPosition = rectTransform.anchoredPosition;
+        unswayedPosition = initialPosition;
     }
 
     void Update()
@@ -34,8 +36,8 @@ public class UISway : MonoBehaviour
         if (moveToTarget)
         {
             // Smoothly move toward the target position while also swaying
-            Vector2 moveTarget = Vector2.Lerp(rectTransform.anchoredPosition, targetPosition, moveSpeed * Time.deltaTime);
-            rectTransform.anchoredPosition = moveTarget + swayOffset;
+            unswayedPosition = Vector2.Lerp(unswayedPosition, targetPosition, moveSpeed * Time.deltaTime);
+            rectTransform.anchoredPosition = unswayedPosition + swayOffset;
         }
         else
         {

@@ -75,8 +75,7 @@ public class UiTests : Scene
         Engine.Run(5f);
         xs.Clear();
         for (int frame = 0; frame < 754; frame++, Engine.Step()) xs.Add(((RectTransform)sway.transform).anchoredPosition.x);
-        Assert.InRange(xs.Average(), 290f, 310f);
-        Assert.True(xs.Max() - xs.Min() > 10f);
+        Assert.Equal((290f, 310f), (System.Math.Round(xs.Min()), System.Math.Round(xs.Max())));
         Assert.Equal(200f, ((RectTransform)sway.transform).anchoredPosition.y, 1);
     }
 
