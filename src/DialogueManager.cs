@@ -124,6 +124,7 @@ public class DialogueManager : MonoBehaviour
             CheckKeyReaction(reaction, ref triggeredReaction, ref isBadReaction);
             CheckMouseGestures(reaction, ref triggeredReaction, ref isBadReaction);
         }
+        lastMousePos = Input.mousePosition;
 
         if (triggeredReaction != null)
         {
@@ -177,8 +178,8 @@ public class DialogueManager : MonoBehaviour
     private bool firstFrameCaptured = false;
 
     /// <summary>
-    /// Mouse state is shared across all reactions, so only the first reaction checked each frame
-    /// sees the real movement delta and the rest see zero.
+    /// Mouse state is shared across all reactions: each one checked in a frame sees the same
+    /// movement delta, and CheckReaction moves lastMousePos on once they are all checked.
     /// </summary>
     private void CheckMouseGestures(Reaction reaction, ref Reaction triggeredReaction, ref bool isBadReaction)
     {
@@ -191,7 +192,6 @@ public class DialogueManager : MonoBehaviour
 
         Vector2 currentMousePos = Input.mousePosition;
         Vector2 delta = currentMousePos - lastMousePos;
-        lastMousePos = currentMousePos;
 
         // The timer restarts on each counted reversal, so gestures only need each swing within the
         // timeout.

@@ -107,10 +107,10 @@ public class DialogueTests : Scene
     }
 
     [Fact]
-    public void ThreeNodsOfTheMouseStartTheGoodConversation()
+    public void ThreeNodsOfTheMouseStartTheGoodConversationOfTheSecondGestureReaction()
     {
-        var reaction = new Reaction { allowGoodNodGesture = true, nextConversationName = "good" };
-        var manager = Dialogue(("ask", new[] { new Line { text = "Ok?", requireReaction = true, reactions = new List<Reaction> { reaction } } }),
+        var (shake, reaction) = (new Reaction { allowBadShakeGesture = true, badConversationName = "bad" }, new Reaction { allowGoodNodGesture = true, nextConversationName = "good" });
+        var manager = Dialogue(("ask", new[] { new Line { text = "Ok?", requireReaction = true, reactions = new List<Reaction> { shake, reaction } } }),
             ("good", new[] { new Line { text = "Good" } }));
         Input.SetMousePosition(new Vector2(500f, 500f));
         manager.StartConversation("ask");
