@@ -94,7 +94,7 @@ public class InteractableZone : MonoBehaviour
         onCameraArrived?.Invoke();
 
         // Disable Billboard on the fight object
-        Billboard billboard = objectToShow.GetComponent<Billboard>();
+        Billboard billboard = objectToShow?.GetComponent<Billboard>();
         if (billboard != null)
         {
             billboard.enableBillboard = false;
@@ -109,7 +109,7 @@ public class InteractableZone : MonoBehaviour
     public IEnumerator ExitFightRoutine()
     {
         // Enable Billboard back
-        Billboard billboard = objectToShow.GetComponent<Billboard>();
+        Billboard billboard = objectToShow?.GetComponent<Billboard>();
         if (billboard != null)
         {
             billboard.enableBillboard = true;

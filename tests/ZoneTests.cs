@@ -177,18 +177,24 @@ public class ZoneTests : Scene
     }
 
     [Fact]
-    public void LeavingTheZoneShowsItsListAndEnableDisabledObjectsShowsBothLists()
+    public void LeavingTheZoneShowsItsListAndEnableDisabledObjectsShowsBothListsAndAFightNeedsNoObject()
     {
-        Player();
+        var player = Player();
         var zone = Zone(2f, 2f).gameObject.AddComponent<InteractableZone>();
         var (tree, sign) = (new GameObject("Tree"), new GameObject("Sign"));
         sign.SetActive(false);
         zone.objectsToDisableOnEnter.Add(tree);
         zone.objectsToEnableOnExit.Add(sign);
         zone.popupUI = new GameObject("Popup");
+        (zone.mainCamera, zone.fightCameraPosition, zone.playerMovement) = (player.playerCamera.GetComponent<Camera>(), Point(0f, 3f, 8f), player);
 
         Hold(KeyCode.W, 0.5f);
         Assert.True(zone.popupUI.activeSelf && !tree.activeSelf && !sign.activeSelf);
+        Press(KeyCode.E);
+        Engine.Run(4f);
+        zone.ExitFight();
+        Engine.Run(4f);
+        Assert.True(player.enabled);
         Hold(KeyCode.S, 1.5f);
         Assert.True(!zone.popupUI.activeSelf && !tree.activeSelf && sign.activeSelf);
         zone.EnableDisabledObjects();
