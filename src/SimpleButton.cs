@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using System.Collections;
 
 [RequireComponent(typeof(RectTransform))]
-public class SimpleButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+public class SimpleButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
 {
     [Header("Button Settings")]
     public UnityEvent onClick;
@@ -35,16 +35,11 @@ public class SimpleButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     }
 
     /// <summary>
-    /// Clicks are detected by polling the rect each frame, not through the EventSystem, so a click
-    /// fires here even when another UI element covers this one.
+    /// Clicks come through the EventSystem, so a UI element covering this one takes them instead.
     /// </summary>
-    void Update()
+    public void OnPointerClick(PointerEventData eventData)
     {
-        // Check mouse click inside RectTransform
-        if (Input.GetMouseButtonDown(0) && RectTransformUtility.RectangleContainsScreenPoint(rectTransform, Input.mousePosition))
-        {
-            onClick?.Invoke();
-        }
+        onClick?.Invoke();
     }
 
     // Works with EventTrigger or IPointerEnterHandler

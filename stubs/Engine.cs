@@ -5,7 +5,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using TMPro;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UnityEngine
 {
@@ -19,6 +21,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static readonly HashSet<MonoBehaviour> hovered = new HashSet<MonoBehaviour>();
+        static GameObject pressed;
         static bool building = true;
         static string sceneToLoad;
         internal static int frame;
@@ -95,7 +98,8 @@ namespace UnityEngine
         }
 
         // A click picks the nearest collider box on the ray from Camera.main through the mouse;
-        // pointer handlers hear the mouse come into and leave their rects.
+        // pointer handlers hear the mouse come into and leave their rects; a press and release on
+        // the same click target is a pointer click.
         static void Mouse()
         {
             Vector2 mouse = Input.mousePosition;
@@ -114,6 +118,15 @@ namespace UnityEngine
                 }
                 if (nearest != null) SendToObject(nearest.gameObject, "OnMouseDown");
             }
+            if (Input.GetMouseButtonDown(0)) pressed = ClickTarget(mouse);
+            if (Input.GetMouseButtonUp(0))
+            {
+                GameObject released = ClickTarget(mouse);
+                if (released != null && released == pressed)
+                    foreach (IPointerClickHandler handler in released.components.OfType<IPointerClickHandler>().ToArray())
+                        handler.OnPointerClick(new PointerEventData { position = mouse });
+                pressed = null;
+            }
 
             foreach (MonoBehaviour behaviour in Behaviours())
             {
@@ -126,6 +139,23 @@ namespace UnityEngine
                     (behaviour as IPointerExitHandler)?.OnPointerExit(new PointerEventData { position = mouse });
             }
         }
+
+        /// <summary>From the topmost UI graphic (Image or text) under the point, UI drawn later lying
+        /// on top, the first object up its parents with a running click handler; or null.</summary>
+        static GameObject ClickTarget(Vector2 point)
+        {
+            Transform hit = null;
+            foreach (GameObject gameObject in InDrawOrder(objects.Where(o => o.transform.parent == null).Select(o => o.transform)))
+                if (gameObject.activeInHierarchy && gameObject.transform is RectTransform rect &&
+                    gameObject.components.Any(c => (c is Image || c is TMP_Text) && ((Behaviour)c).enabled) &&
+                    RectTransformUtility.RectangleContainsScreenPoint(rect, point)) hit = rect;
+            for (; hit != null; hit = hit.parent)
+                if (hit.gameObject.components.Any(c => c is IPointerClickHandler && Runs((MonoBehaviour)c))) return hit.gameObject;
+            return null;
+        }
+
+        static IEnumerable<GameObject> InDrawOrder(IEnumerable<Transform> transforms) =>
+            transforms.SelectMany(t => new[] { t.gameObject }.Concat(InDrawOrder(t.children)));
 
         /// <summary>How far along the ray its box starts, or -1 where the ray misses it.</summary>
         static float RayHit(Vector3 origin, Vector3 direction, Collider collider)
@@ -168,6 +198,7 @@ namespace UnityEngine
             toDestroy.Clear();
             touching.Clear();
             hovered.Clear();
+            pressed = null;
             building = true;
             sceneToLoad = null;
             frame = 0;

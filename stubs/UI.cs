@@ -53,6 +53,11 @@ namespace UnityEngine.EventSystems
     {
         void OnPointerExit(PointerEventData eventData);
     }
+
+    public interface IPointerClickHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
 }
 
 namespace TMPro

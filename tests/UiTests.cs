@@ -8,9 +8,9 @@ using Xunit;
 public class UiTests : Scene
 {
     [Fact]
-    public void HoveringASimpleButtonShakesAndSwapsAndAClickInsideRaisesOnClick()
+    public void HoveringASimpleButtonShakesAndSwapsAndAClickInsideRaisesOnClickUnlessCovered()
     {
-        var button = new GameObject("Button", typeof(RectTransform)).AddComponent<SimpleButton>();
+        var button = new GameObject("Button", typeof(RectTransform), typeof(Image)).AddComponent<SimpleButton>();
         button.transform.position = new Vector3(500f, 500f, 0f);
         button.shakeTarget = Point(500f, 520f, 0f);
         button.activateOnHover = new GameObject("Glow");
@@ -34,6 +34,9 @@ public class UiTests : Scene
         Assert.True(button.deactivateOnHover.activeSelf);
         Assert.Equal(new Vector3(500f, 520f, 0f), button.shakeTarget.localPosition);
         Press(KeyCode.Mouse0);
+        Assert.Equal(1, clicks);
+        Rect("Popup", 500f, 500f).gameObject.AddComponent<Image>();
+        Click(540f, 460f);
         Assert.Equal(1, clicks);
     }
 
