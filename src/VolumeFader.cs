@@ -13,6 +13,7 @@ public class VolumeFader : MonoBehaviour
     private float baseVolume = 1f;       // Expected volume before slider modification
     private float sliderMultiplier = 1f; // Factor from settings slider
     private float targetBaseVolume;      // Final volume before slider multiplier
+    private float fadeSpeed;             // Base volume per second, set when a fade starts
     private bool isFading = false;
 
     void Start()
@@ -31,9 +32,6 @@ public class VolumeFader : MonoBehaviour
     {
         if (!isFading) return;
 
-        // Calculate fade speed based on distance and duration
-        float fadeSpeed = Mathf.Abs(baseVolume - targetBaseVolume) / fadeDuration;
-
         // Move baseVolume toward targetBaseVolume smoothly
         baseVolume = Mathf.MoveTowards(baseVolume, targetBaseVolume, fadeSpeed * Time.deltaTime);
 
@@ -51,6 +49,8 @@ public class VolumeFader : MonoBehaviour
     public void StartFade(float newTargetBaseVolume)
     {
         targetBaseVolume = newTargetBaseVolume;
+        // Calculate fade speed based on distance and duration
+        fadeSpeed = Mathf.Abs(baseVolume - targetBaseVolume) / fadeDuration;
         isFading = true;
     }
     public void SetSliderMultiplier(float value)

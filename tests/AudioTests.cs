@@ -100,8 +100,8 @@ public class AudioTests : Scene
 
         fader.StartFade(0.2f);
         Engine.Run(1f);
-        Assert.InRange(source.volume, 0.25f, 0.75f);
-        Engine.Run(60f);
+        Assert.Equal(0.5f, source.volume, 4);
+        Engine.Run(1.1f);
         Assert.Equal(0.2f, source.volume, 5);
         fader.SetSliderMultiplier(0.5f);
         Assert.Equal(0.1f, source.volume, 5);
