@@ -70,10 +70,10 @@ public class EnvelopeMenu : MonoBehaviour
             movingImage.gameObject.SetActive(false);
             envelopeObject.SetActive(true);
             envelopeActive = true;
+            // The click that opens the envelope does not also start the animation.
+            return;
         }
 
-        // This check runs in the same frame as the envelope click; if draggableChild lies under
-        // the cursor, one click can both open the envelope and start the animation.
         if (envelopeActive && !animationStarted &&
             Input.GetMouseButtonDown(0) &&
             RectTransformUtility.RectangleContainsScreenPoint(draggableChild, Input.mousePosition))
