@@ -121,11 +121,12 @@ public class ObjectSwapOnKeyHold : MonoBehaviour
                         if (map.loopSound)
                         {
                             map.audioSource.clip = map.soundClip;
+                            map.audioSource.volume = map.volume;
                             map.audioSource.Play();
                         }
                         else
                         {
-                            map.audioSource.PlayOneShot(map.soundClip);
+                            map.audioSource.PlayOneShot(map.soundClip, map.volume);
                         }
                     }
 
