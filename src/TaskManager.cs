@@ -16,8 +16,8 @@ public class TaskManager : MonoBehaviour
         currentPoints++;
         Debug.Log($"Task completed! Current points: {currentPoints}");
 
-        // Uses >=, so each extra point after the goal raises the event again.
-        if (currentPoints >= pointsRequired)
+        // Uses ==, so extra points after the goal do not raise the event again.
+        if (currentPoints == pointsRequired)
         {
             Debug.Log("All tasks completed! Triggering event...");
             onTasksCompleted.Invoke(); // Triggers any linked script
