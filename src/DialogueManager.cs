@@ -259,6 +259,8 @@ public class DialogueManager : MonoBehaviour
 
         if (reaction.gestureCount >= reaction.gestureRepeatNeeded * 2 && !string.IsNullOrEmpty(reaction.nextConversationName))
         {
+            // An earlier reaction's bad flag does not carry over to this one's good gesture.
+            if (triggeredReaction != reaction) isBadReaction = false;
             triggeredReaction = reaction;
             reaction.gestureCount = 0;
         }
@@ -340,6 +342,9 @@ public class DialogueManager : MonoBehaviour
 
         onConversationStarted?.Invoke(convoName);
 
+        // A line still being typed is dropped, so the new conversation's first line is shown.
+        StopAllCoroutines();
+        isTyping = false;
         DisplayNextLine();
     }
 
