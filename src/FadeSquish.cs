@@ -39,9 +39,13 @@ public class FadeSquish : MonoBehaviour
 
     void OnEnable()
     {
-        // A new loop starts on every enable; disabling a MonoBehaviour's GameObject stops its
-        // coroutines, so loops do not pile up.
+        // A new loop starts on every enable; OnDisable stops the old one, so loops do not pile up.
         StartCoroutine(AnimateLoop());
+    }
+
+    void OnDisable()
+    {
+        StopAllCoroutines();
     }
 
     IEnumerator AnimateLoop()
