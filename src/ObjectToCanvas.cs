@@ -61,13 +61,13 @@ public class ObjectToCanvas : MonoBehaviour
 
         rectTransform.position = endPos; // Ensure exact final position
 
-        // ✅ Activate the object after reaching the target position
+        // Activate the object after reaching the target position
         if (objectToActivate != null)
         {
             objectToActivate.SetActive(true);
         }
 
-        // ✅ Start fade-in after movement completes
+        // Start fade-in after movement completes
         if (fadeImage != null)
         {
             // OnFadeComplete fires only once the fade ends, so listeners always see a fully opaque

@@ -52,10 +52,10 @@ public class TriggerDialogueCinematic : MonoBehaviour
         camStartPos = mainCam.transform.position;
         camStartRot = mainCam.transform.rotation;
 
-        // ✅ Disable player controller
+        // Disable player controller
         playerController.enabled = false;
 
-        // ✅ Trigger OnCinematicStart event
+        // Trigger onCinematicStart event
         onCinematicStart?.Invoke();
 
         StartCoroutine(CinematicSequence());
@@ -95,17 +95,17 @@ public class TriggerDialogueCinematic : MonoBehaviour
 
         yield return ShowLine(line5);
 
-        // Smother return
+        // Smooth return
         yield return SmoothReturn();
 
         yield return ShowLine(finalLine);
 
         dialogueWindow.SetActive(false);
 
-        // ✅ Enable player controller back
+        // Enable player controller back
         playerController.enabled = true;
 
-        // ✅ Trigger OnCinematicEnd event
+        // Trigger onCinematicEnd event
         onCinematicEnd?.Invoke();
     }
 

@@ -44,7 +44,7 @@ public class TriggerText : MonoBehaviour
             yield return new WaitForSeconds(typingSpeed);
         }
 
-        // **Trigger the event when full line is displayed**
+        // Trigger the event when full line is displayed
         onLineFinished?.Invoke();
 
         yield return new WaitForSeconds(displayDuration);
