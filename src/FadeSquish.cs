@@ -74,8 +74,7 @@ public class FadeSquish : MonoBehaviour
         {
             t += Time.deltaTime;
             // t can pass fadeInTime on the last frame; SmoothStep clamps, so alpha tops out at 1.
-            float smoothT = Mathf.SmoothStep(0f, 1f, t / fadeInTime);
-            float alpha = smoothT;
+            float alpha = Mathf.SmoothStep(0f, 1f, t / fadeInTime);
 
             mat.color = new Color(baseColor.r, baseColor.g, baseColor.b, alpha);
             // The same eased value drives both alpha and scale, so the object reaches full opacity
