@@ -19,13 +19,11 @@ public class SimpleButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     public GameObject activateOnHover;   // Object to activate on hover
     public GameObject deactivateOnHover; // Object to deactivate on hover
 
-    private RectTransform rectTransform;
     private Vector3 originalPos;
     private bool isShaking = false;
 
     void Awake()
     {
-        rectTransform = GetComponent<RectTransform>();
         if (shakeTarget != null)
         {
             // Rest position is captured once; a layout that moves shakeTarget later gets snapped
