@@ -89,12 +89,12 @@ public class ObjectSwapOnKeyHold : MonoBehaviour
 
             // Shift state is read once per frame and shared by every mapping, so "E" and "Shift+E"
             // can be told apart without a second key check.
-            bool isKeyDown = Input.GetKey(map.key);
+            bool isKeyHeld = Input.GetKey(map.key);
 
             // logic: if requiresShift == true => require shift to be pressed
             // else => require shift NOT pressed
-            bool condition = map.requiresShift ? (isKeyDown && shiftPressed)
-                                               : (isKeyDown && !shiftPressed);
+            bool shouldSwap = map.requiresShift ? (isKeyHeld && shiftPressed)
+                                                : (isKeyHeld && !shiftPressed);
 
             // exception: if map.key == LeftShift or RightShift, 
             // we just check if that key is pressed, ignoring the other logic
@@ -102,10 +102,10 @@ public class ObjectSwapOnKeyHold : MonoBehaviour
             {
                 // A Shift key mapping would always have shift pressed, so the shift rule would
                 // either always or never hold; the key itself decides instead.
-                condition = isKeyDown;
+                shouldSwap = isKeyHeld;
             }
 
-            if (condition)
+            if (shouldSwap)
             {
                 if (!map.isActive)
                 {
