@@ -42,7 +42,7 @@ public class Billboard : MonoBehaviour
     private int currentTargetIndex = 0;
 
     private Quaternion baseRotation;
-    private Vector3 initialPosition;
+    private Vector3 basePosition;
     private Vector3 childInitialPosition;
     private Coroutine movementRoutine;
 
@@ -52,7 +52,7 @@ public class Billboard : MonoBehaviour
             mainCamera = Camera.main;
 
         baseRotation = Quaternion.Euler(baseRotationEuler);
-        initialPosition = transform.position;
+        basePosition = transform.position;
 
         if (childToBob != null)
             childInitialPosition = childToBob.localPosition;
@@ -75,9 +75,9 @@ public class Billboard : MonoBehaviour
         if (enableBobbing)
         {
             float bobOffset = Mathf.Sin(Time.time * bobFrequency * Mathf.PI * 2) * bobAmplitude;
-            // Bobbing is always measured from initialPosition, so movement routines move
-            // initialPosition rather than the transform, or the two would fight each frame.
-            transform.position = initialPosition + new Vector3(0, bobOffset, 0);
+            // Bobbing is always measured from basePosition, so movement routines move
+            // basePosition rather than the transform, or the two would fight each frame.
+            transform.position = basePosition + new Vector3(0, bobOffset, 0);
         }
 
         if (enableChildBobbing && childToBob != null)
@@ -116,9 +116,9 @@ public class Billboard : MonoBehaviour
             // targets.
             float duration = (moveDurations != null && moveDurations.Length > i) ? moveDurations[i] : moveDuration;
 
-            // Each leg starts from wherever the previous one ended, since initialPosition carries
+            // Each leg starts from wherever the previous one ended, since basePosition carries
             // over.
-            Vector3 startPos = initialPosition;
+            Vector3 startPos = basePosition;
             float time = 0f;
 
             while (time < duration)
@@ -126,11 +126,11 @@ public class Billboard : MonoBehaviour
                 time += Time.deltaTime;
                 // A duration of zero or less skips the loop and snaps straight to the target.
                 float t = Mathf.SmoothStep(0f, 1f, time / duration);
-                initialPosition = Vector3.Lerp(startPos, targetPos, t);
+                basePosition = Vector3.Lerp(startPos, targetPos, t);
                 yield return null;
             }
 
-            initialPosition = targetPos;
+            basePosition = targetPos;
 
             // onArrive fires once per waypoint, not only at the last one.
             onArrive?.Invoke();
@@ -187,18 +187,18 @@ public class Billboard : MonoBehaviour
 
     IEnumerator MoveToRoutine(Vector3 target, float duration)
     {
-        Vector3 start = initialPosition;
+        Vector3 start = basePosition;
         float time = 0f;
 
         while (time < duration)
         {
             time += Time.deltaTime;
             float t = Mathf.SmoothStep(0f, 1f, time / duration);
-            initialPosition = Vector3.Lerp(start, target, t);
+            basePosition = Vector3.Lerp(start, target, t);
             yield return null;
         }
 
-        initialPosition = target;
+        basePosition = target;
 
         // Cleared before invoking onArrive so a listener that starts a new move is not treated as
         // still running.
