@@ -1,10 +1,10 @@
 using UnityEngine;
 
+/// <summary>
+/// Billboard: turns this object to face along the camera's view every frame.
+/// </summary>
 public class UI : MonoBehaviour
 {
-    /// <summary>
-    /// Billboard: turns this object to face along the camera's view every frame.
-    /// </summary>
     public Camera targetCamera;
 
     void Start()
